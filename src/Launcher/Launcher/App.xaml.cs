@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace Launcher
+{
+    public partial class App : Application
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using System.IO;
+
+namespace Launcher.Сеть
+{
+	class ПакетЗапросВсехUid : ОболочкаИсходящие
+	{
+		public override void Запись(BinaryWriter writer)
+		{
+		}
+	}
+}

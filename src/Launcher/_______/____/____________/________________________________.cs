@@ -1,0 +1,11 @@
+using System.IO;
+
+namespace Launcher.Сеть
+{
+	class ПакетЗапросТаблицыПроверкиФайлов : ОболочкаИсходящие
+	{
+		public override void Запись(BinaryWriter writer)
+		{
+		}
+	}
+}
