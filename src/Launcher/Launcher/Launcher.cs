@@ -2,7 +2,7 @@ using System.Windows;
 using System.Net.NetworkInformation;
 
 
-namespace Launcher
+namespace Launcher.Настройки
 {
     #region CGlobal
     ////############### ---- СИСТЕМНЫЕ ДАННЫЕ КЛАССЫ ---- ###############
