@@ -21,7 +21,7 @@ namespace Launcher.Сеть
 			}
 			catch (Exception ex)
 			{
-				Лог.Ошибки("Ошибка обработки пакета: {1}", ex);
+				Лог.Ошибки("Ошибка обработки пакета: {0}", ex);
 			}
 			return false;
 		}
