@@ -18,19 +18,19 @@ namespace Launcher
 		void ЗапускТаймера()
 		{
 			var timer = new DispatcherTimer();
-			timer.Tick += delegate(Object q, EventArgs w)
+			timer.Tick += delegate(Object sender, EventArgs e)
 			{
 				try
 				{
 					if (РабочийПроцесс.СтрокаСостояния != null)
 						СтрокаСостояния.Content = Launcher.Настройки.Локализация.ТекущаяЛокализация[РабочийПроцесс.СтрокаСостояния];
-					if (РабочийПроцесс.pm == РабочийПроцесс.pv)
+					if (РабочийПроцесс.СчетчикФайловМаксимум == РабочийПроцесс.СчетчикФайловТекущий)
 						Прогресс1.Visibility = Visibility.Hidden;
 					else
 					{
 						Прогресс1.Visibility = Visibility.Visible;
-						Прогресс1.Maximum = РабочийПроцесс.pm;
-						Прогресс1.Value = РабочийПроцесс.pv;
+						Прогресс1.Maximum = РабочийПроцесс.СчетчикФайловМаксимум;
+						Прогресс1.Value = РабочийПроцесс.СчетчикФайловТекущий;
 					}
 					if (СетевойИнтерфейс.СчетчикИнтерфейсМаксимум == СетевойИнтерфейс.СчетчикИнтерфейсТекущий)
 						Прогресс2.Visibility = Visibility.Hidden;

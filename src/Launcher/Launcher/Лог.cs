@@ -105,11 +105,11 @@ namespace Launcher
 
 
 
-        internal static void СпецЛог(string p, params object[] Параметры)
+        internal static void СпецЛог(string Строка, params object[] Параметры)
         {
-            p = String.Format(p, Параметры);
+            Строка = String.Format(Строка, Параметры);
             ПроверкаПапки();
-            Запись("", p);
+            Запись("", Строка);
         }
 
     }

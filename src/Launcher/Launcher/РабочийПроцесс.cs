@@ -24,8 +24,8 @@ namespace Launcher
         public static Boolean ПроверкаКонтрольныхСуммФайлов { get; set; }
         public static Boolean ЗакрытиеЛаунчераПослеЗапуска { get; set; }
         public static String СтрокаСостояния { get; set; }
-        public static int pv { get; set; }
-        public static int pm { get; set; }
+        public static int СчетчикФайловТекущий { get; set; }
+        public static int СчетчикФайловМаксимум { get; set; }
         
 
         private static Thread ПотокРаботы { get; set; }
@@ -141,8 +141,8 @@ namespace Launcher
         public static bool СкачиваниеФайлов(List<UInt32> СписокUID, СетевойИнтерфейс Соединение)
         {
             if (СписокUID.Count == 0) { return true; }
-            pm = СписокUID.Count;
-            pv = 0;
+            СчетчикФайловМаксимум = СписокUID.Count;
+            СчетчикФайловТекущий = 0;
             Лог.Информация("Скачивание файлов обновления: {0}", СписокUID.Count);
             while (true)
             {
@@ -166,7 +166,7 @@ namespace Launcher
                         ОтправитьНаПовтор = true;
                         return false;
                     }
-                    pv++;
+                    СчетчикФайловТекущий++;
                     return true;
                 }));
 
@@ -286,12 +286,12 @@ namespace Launcher
         {
             Соединение.Отключение();
             РабочийПроцесс.СтрокаСостояния = "Проверка целостности файлов игры";
-            pm = Таблица.Count;
-            pv = 0;
+            СчетчикФайловМаксимум = Таблица.Count;
+            СчетчикФайловТекущий = 0;
             List<UInt32> СписокСкачиваемогоUID = new List<UInt32>();
             foreach (ФайлОбновления Файл in Таблица)
             {
-                pv++;
+                СчетчикФайловТекущий++;
 
                 //Анализ существует ли файл
                 if (!File.Exists(Файл.ИмяПуть))

@@ -62,7 +62,7 @@ namespace Launcher
         public static MemoryStream Decompress(MemoryStream ВходнойПоток)
         {
             MemoryStream ВыходнойПоток = new MemoryStream();
-            using (System.IO.Compression.DeflateStream def = new System.IO.Compression.DeflateStream(ВходнойПоток, System.IO.Compression.CompressionMode.Decompress))
+            using (System.IO.Compression.DeflateStream ПотокРаспаковки = new System.IO.Compression.DeflateStream(ВходнойПоток, System.IO.Compression.CompressionMode.Decompress))
             {
                 byte[] КадрРаспаковки = new byte[1024 * 1024];
                 СетевойИнтерфейс.СчетчикИнтерфейсМаксимум = (int)ВходнойПоток.Length;
@@ -70,7 +70,7 @@ namespace Launcher
 
                 while (ВходнойПоток.Position < ВходнойПоток.Length)
                 {
-                    int ДлинаРаспакованогоБлока = def.Read(КадрРаспаковки, 0, КадрРаспаковки.Length);
+                    int ДлинаРаспакованогоБлока = ПотокРаспаковки.Read(КадрРаспаковки, 0, КадрРаспаковки.Length);
                     ВыходнойПоток.Write(КадрРаспаковки, 0, ДлинаРаспакованогоБлока);
                     СетевойИнтерфейс.СчетчикИнтерфейсТекущий = (int)ВходнойПоток.Position;
                 }

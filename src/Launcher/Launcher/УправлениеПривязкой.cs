@@ -12,11 +12,11 @@ namespace Launcher
         /// <summary>
         /// Добавить форму на обработку
         /// </summary>
-        /// <param name="m"></param>
+        /// <param name="Форма"></param>
         /// <returns></returns>
-        public static object Управление(object m)
+        public static object Управление(object Форма)
         {
-            Формы.Add(m);
+            Формы.Add(Форма);
             return new УправлениеПривязкой();
         }
 

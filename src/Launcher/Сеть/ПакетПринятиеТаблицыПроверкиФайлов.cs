@@ -21,8 +21,8 @@ namespace Launcher.Сеть
 
 				строка.uid = (UInt32)Чтение.ReadInt32();
 
-				var l = Чтение.ReadInt32();
-				строка.ИмяПуть = Encoding.UTF8.GetString(Чтение.ReadBytes(l));
+				var ДлинаПути = Чтение.ReadInt32();
+				строка.ИмяПуть = Encoding.UTF8.GetString(Чтение.ReadBytes(ДлинаПути));
 				строка.КонтрольнаяСумма = (UInt32)Чтение.ReadInt32();
 				Таблица.Add(строка);
 			}

@@ -16,8 +16,8 @@ namespace Launcher.Сеть
 			{
 				return;
 			}
-			var l = Чтение.ReadInt32();
-			ИмяПуть = Encoding.UTF8.GetString(Чтение.ReadBytes(l));
+			var ДлинаПути = Чтение.ReadInt32();
+			ИмяПуть = Encoding.UTF8.GetString(Чтение.ReadBytes(ДлинаПути));
 			Файл = Чтение.ReadBytes((int)(Чтение.BaseStream.Length - Чтение.BaseStream.Position));
 		}
 

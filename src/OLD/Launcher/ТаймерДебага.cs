@@ -17,11 +17,11 @@ namespace Launcher
             Таймер.Reset();
             Таймер.Start();
         }
-        internal void Стоп(string p, params object[] Параметры)
+        internal void Стоп(string Строка, params object[] Параметры)
         {
             Таймер.Stop();
-            p = String.Format(p, Параметры);
-            Лог.Тестирование("{0} - {1}", Таймер.ElapsedMilliseconds, p);
+            Строка = String.Format(Строка, Параметры);
+            Лог.Тестирование("{0} - {1}", Таймер.ElapsedMilliseconds, Строка);
         }
     }
 }
