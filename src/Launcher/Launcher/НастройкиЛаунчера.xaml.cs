@@ -13,7 +13,7 @@ namespace Launcher
 
 		void ВыбратьЯзык(object sender, RoutedEventArgs e)
 		{
-			Launcher.Настройки.Локализация.ПроверкаСменаЯзыка((((Label) sender).ToolTip).ToString());
+			Launcher.Настройки.Локализация.ПроверкаСменаЯзыка(((Label)sender).ToolTip.ToString());
 			Launcher.Настройки.Локализация.СменаЯзыка();
 		}
 

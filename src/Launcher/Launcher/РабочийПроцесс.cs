@@ -156,7 +156,7 @@ namespace Launcher
                 }
 
                 Boolean ОтправитьНаПовтор = false;
-                СписокUID.RemoveAll((Predicate<UInt32>)((UInt32 UID) =>
+                СписокUID.RemoveAll((UInt32 UID) =>
                 {
                     РабочийПроцесс.СтрокаСостояния = "Скачивание файла";
                     if (ОтправитьНаПовтор) { return false; }
@@ -168,7 +168,7 @@ namespace Launcher
                     }
                     СчетчикФайловТекущий++;
                     return true;
-                }));
+                });
 
                 if (СписокUID.Count <= 0) { break; }
                 Соединение.Отключение();
@@ -272,10 +272,10 @@ namespace Launcher
         /// <returns></returns>
         public static List<UInt32> ПоискНовыхUid(List<UInt32> СписокUID)
         {
-            return СписокUID.FindAll((Predicate<UInt32>)((UInt32 Uid) =>
+            return СписокUID.FindAll((UInt32 Uid) =>
             {
                 return Uid > ВерсияФайлов;
-            }));
+            });
         }
 
         #region ПроверкаКонтрольныхСумм

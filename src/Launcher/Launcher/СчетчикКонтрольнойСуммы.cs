@@ -18,8 +18,7 @@ namespace Launcher
         /// <returns></returns>
         public static uint СуммированиеБайт(FileStream ФайлЧтение)
         {
-            UInt32 ВыходнаяСумма = 0;
-            ВыходнаяСумма = (UInt32)ФайлЧтение.Length;  // +размер файла
+            UInt32 ВыходнаяСумма = (UInt32)ФайлЧтение.Length;  // +размер файла
 
             byte[] data = new byte[1024 * 10240];
             int size = 0;
@@ -27,7 +26,7 @@ namespace Launcher
             {
                 for (Int32 SummOffset = 0; SummOffset < size; SummOffset++)
                 {
-                    ВыходнаяСумма += (UInt32)data[SummOffset];
+                    ВыходнаяСумма += data[SummOffset];
                 }
             }
 
@@ -45,7 +44,7 @@ namespace Launcher
                 MemoryStream ВходнойПоток = new MemoryStream(Файл);
                 using (System.IO.Compression.DeflateStream ПотокРаспаковки = new System.IO.Compression.DeflateStream(ВходнойПоток, System.IO.Compression.CompressionMode.Decompress))
                 {
-                    byte[] КадрРаспаковки = new byte[(1024 * 10240)];
+                    byte[] КадрРаспаковки = new byte[1024 * 10240];
                     while (ВходнойПоток.Position < ВходнойПоток.Length)
                     {
                         int ДлинаРаспакованогоБлока = ПотокРаспаковки.Read(КадрРаспаковки, 0, КадрРаспаковки.Length);

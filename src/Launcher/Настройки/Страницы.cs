@@ -24,7 +24,7 @@ namespace Launcher.Настройки
 			catch (Exception e)
 			{
 				MessageBox.Show("Возникла непредвиденная ошибка\nНам очень жаль", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Hand);
-				Лог.Ошибки("Ошибка при инициализации страниц- > {1}", "", e);
+				Лог.Ошибки("Ошибка при инициализации страниц- > {0}", e);
 			}
 		}
 

@@ -11,7 +11,7 @@ namespace Launcher.Сеть
 		public bool Обработать(СетевойИнтерфейс _Соединение, byte[] Пакет)
 		{
 			Соединение = _Соединение;
-			using (var Чтение = this.Чтение = new BinaryReader(new MemoryStream(Пакет, 2, Пакет.Length - 2)))
+			using (Чтение = new BinaryReader(new MemoryStream(Пакет, 2, Пакет.Length - 2)))
 			{
 				Читать();
 			}
