@@ -376,15 +376,15 @@ namespace Launcher
         private static void ОбновлениеStringФайла()
         {
             String ИмяПуть = Path.Combine("Launcher", Настройки.Локализация.Язык);
-            String СсылкаНаСсылкуФайла = @"Resource\sdXwe'vmvdeHga$";
+            String ФайлСтрокРесурсов = @"Resource\sdXwe'vmvdeHga$";
             try
             {
-               System.IO.File.SetAttributes(СсылкаНаСсылкуФайла, System.IO.File.GetAttributes(СсылкаНаСсылкуФайла) & ~FileAttributes.ReadOnly);  
-               System.IO.File.Copy(ИмяПуть, СсылкаНаСсылкуФайла, true);
+               System.IO.File.SetAttributes(ФайлСтрокРесурсов, System.IO.File.GetAttributes(ФайлСтрокРесурсов) & ~FileAttributes.ReadOnly);  
+               System.IO.File.Copy(ИмяПуть, ФайлСтрокРесурсов, true);
             }
             catch (Exception e)
             {
-                Лог.Ошибки("Не удалось скопировать: {0} -> {1} {2}", ИмяПуть, СсылкаНаСсылкуФайла, e);
+                Лог.Ошибки("Не удалось скопировать: {0} -> {1} {2}", ИмяПуть, ФайлСтрокРесурсов, e);
             }
         }
         
